@@ -45,14 +45,15 @@ namespace MysteryFastlyForward
                 if (tmpmbo.GetPropertyValue("DeviceID") != null)
                 {
                     // This is a substring match, so every entry whose ID contains this pair is
-                    // checked. The first one that fails returns at once.
+                    // checked, a composite gadget's parent entry too, whose generic usbccgp service passes.
+                    // The first one that fails returns at once.
                     if (tmpmbo.GetPropertyValue("DeviceID").ToString().Contains("VID_1D6B&PID_0104"))
                     {
                         //this is it, testing for properties of network port
                         DeviceFound = true;
                         // The Service check is nested inside this block, so a null Present skips
-                        // it and still counts as found.
-                        if (tmpmbo.GetPropertyValue("Present") != null)
+                        // it and still counts as found, as does a class that lacks Present.
+                        if (TryGetProperty(tmpmbo, "Present") != null)
                         {
                             // Present is a WMI boolean, so ToString gives "True" or "False", which
                             // bool.Parse accepts.
@@ -62,7 +63,7 @@ namespace MysteryFastlyForward
                             }
                             if (tmpmbo.GetPropertyValue("Service") != null)
                             {
-                                if (!tmpmbo.GetPropertyValue("Service").ToString().Contains("usbrndis6"))
+                                if (!tmpmbo.GetPropertyValue("Service").ToString().Contains("usbrndis6") && !tmpmbo.GetPropertyValue("Service").ToString().Contains("usbccgp"))
                                 {
                                     return -99;
                                 }

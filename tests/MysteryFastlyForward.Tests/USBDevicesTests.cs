@@ -33,6 +33,8 @@ namespace MysteryFastlyForward.Tests
         [InlineData(-98, Network + "\tPresent=True\tService=")]
         [InlineData(-92, Board + "\tPresent=True\tService=usbrndis6")]
         [InlineData(-91, Network + "\tPresent=True\tService=usbrndis6", Network + "\tPresent=False\tService=usbrndis6")]
+        [InlineData(1, Network + "\tPresent=True\tService=usbccgp", @"DeviceID=USB\VID_1D6B&PID_0104&MI_00\7&2B3C&0&0000" + "\tPresent=True\tService=usbrndis6")]
+        [InlineData(1, Network, Network + "\tPresent=True\tService=usbrndis6")]
         public void CheckNetworkUSB_ReturnsCodeOfItsDevices(int expected, params string[] devices)
         {
             Assert.Equal(expected, Check(usb => usb.CheckNetworkUSB(), devices));
